@@ -60,4 +60,29 @@ namespace Microsoft.Office.Interop.Word
         [DispId(0x451)]
         void Quit([MarshalAs(UnmanagedType.Struct), In, Optional] ref object SaveChanges, [MarshalAs(UnmanagedType.Struct), In, Optional] ref object OriginalFormat, [MarshalAs(UnmanagedType.Struct), Optional, In] ref object RouteDocument);
     }
+
+    /// <summary>
+    /// Word's document type; its members are those of _Document.
+    /// </summary>
+    [Guid("0002096B-0000-0000-C000-000000000046"), CompilerGenerated, ComImport, TypeIdentifier]
+    public interface Document : _Document
+    {
+    }
+
+    /// <summary>
+    /// Word's application type; new Application() creates ApplicationClass, which asks COM for
+    /// Word.Application.
+    /// </summary>
+    [Guid("00020970-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass)), CompilerGenerated, ComImport, TypeIdentifier]
+    public interface Application : _Application
+    {
+    }
+
+    /// <summary>
+    /// Word.Application's class id; CoCreateInstance starts Word for it.
+    /// </summary>
+    [Guid("000209FF-0000-0000-C000-000000000046"), ComImport]
+    public class ApplicationClass
+    {
+    }
 }
