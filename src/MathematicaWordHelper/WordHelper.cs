@@ -73,12 +73,12 @@ namespace MathematicaWordHelper
             // Passing false tells Word to quit without saving, so no save prompt can block the
             // call.
             object doNotSaveChanges = false;
-            object missing3 = Type.Missing;
-            object missing4 = Type.Missing;
+            object quitOriginalFormat = Type.Missing;
+            object quitRouteDocument = Type.Missing;
             wordApplication.Quit
                 (ref doNotSaveChanges, 
-                 ref missing3, 
-                 ref missing4);
+                 ref quitOriginalFormat, 
+                 ref quitRouteDocument);
 
             // The document is released before the application; both references would otherwise
             // keep the COM objects alive until finalization.
