@@ -107,7 +107,7 @@ namespace MathematicaWordHelper
             using (var wordDocument = WordprocessingDocument.Open(docFilePath, isEditable: false))
             {
                 // just grab the whole doc 
-                string documentText_OpenXml = wordDocument.MainDocumentPart.Document.OuterXml;
+                string documentOpenXml = wordDocument.MainDocumentPart.Document.OuterXml;
 
                 // assume the file path is a word document
                 XslCompiledTransform transform = new XslCompiledTransform();
@@ -115,7 +115,7 @@ namespace MathematicaWordHelper
                 // Load the Transform
                 transform.Load(officeMathMLSchemaFilePath);
 
-                using (TextReader tr = new StringReader(documentText_OpenXml))
+                using (TextReader tr = new StringReader(documentOpenXml))
                 {
                     using (XmlReader reader = XmlReader.Create(tr))
                     {
@@ -181,7 +181,7 @@ namespace MathematicaWordHelper
                 {
                     // Only this m:oMathPara subtree is transformed, so each array entry holds one
                     // equation block's MathML.
-                    var documentText_OpenXml = paragraph.OuterXml;
+                    var paragraphOpenXml = paragraph.OuterXml;
 
                     // assume the file path is a word document
                     XslCompiledTransform transform = new XslCompiledTransform();
@@ -189,7 +189,7 @@ namespace MathematicaWordHelper
                     // Load the Transform
                     transform.Load(officeMathMLSchemaFilePath);
 
-                    using (TextReader tr = new StringReader(documentText_OpenXml))
+                    using (TextReader tr = new StringReader(paragraphOpenXml))
                     {
                         using (XmlReader reader = XmlReader.Create(tr))
                         {
